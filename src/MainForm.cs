@@ -562,7 +562,9 @@ namespace YouTubeViewer
                     //画面の描画を可能にする
                     Application.DoEvents();
 
-                    var entry = new EntryControl(ye, _resultPanel.Width);
+                    // A related list is shown as RelatedControl cards, every other list as EntryControls.
+                    Control entry = _mode == QueryMode.Related
+                        ? (Control)new RelatedControl(ye) : new EntryControl(ye, _resultPanel.Width);
                     entry.Location = new Point(entry.Margin.Left, y);
                     // Entries are stacked downward, each placed below the previous one with its
                     // top margin as the gap.
@@ -667,9 +669,9 @@ namespace YouTubeViewer
                 var labelY = _movieTitle.Bounds.Bottom + 5;
                 var labelX = 5;
 
-                // The end of the comment range is clamped to the comment count hint, so the last
-                // page never claims more comments than the video reports.
-                int endIndex = _cmtStartIndex + feed.TotalResults - 1;
+                // The range ends at the last comment on this page, clamped to the comment count
+                // hint, so the last page never claims more comments than the video reports.
+                int endIndex = _cmtStartIndex + feed.Entries.Count - 1;
                 if (endIndex > entry.Comments.FeedLink.CountHint)
                     endIndex = entry.Comments.FeedLink.CountHint;
 
@@ -945,7 +947,8 @@ namespace YouTubeViewer
                 }
                 else if (_mode == QueryMode.Author)
                 {
-                    ThreadPool.QueueUserWorkItem(GetAuthorMovies);
+                    // The uploader's name is the Tag of the current history entry.
+                    ThreadPool.QueueUserWorkItem(GetAuthorMovies, _proxy.CurrentQuery.Tag);
                 }
                 else if (_mode == QueryMode.Related)
                 {

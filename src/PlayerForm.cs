@@ -66,9 +66,9 @@ namespace YouTubeViewer
 
                 int labelY = 3; 
                 int labelX = 5;
-                // With startIndex 51 and TotalResults 200, endIndex 250 is clamped to a CountHint
-                // of 73, and the label reads 51－73.
-                int endIndex = startIndex + feed.TotalResults - 1;
+                // The range ends at the last comment on this page: with startIndex 51 and 23
+                // comments on the page, the label reads 51－73.
+                int endIndex = startIndex + feed.Entries.Count - 1;
                 if (endIndex > _entry.Comments.FeedLink.CountHint)
                 {
                     endIndex = _entry.Comments.FeedLink.CountHint;
