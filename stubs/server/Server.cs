@@ -151,6 +151,7 @@ namespace GDataServer
                 }
                 string header = string.Format("HTTP/1.1 {0} {1}\r\nContent-Type: {2}\r\nContent-Length: {3}\r\nConnection: close\r\n\r\n",
                     status, status == 200 ? "OK" : "Not Found", type, body.Length);
+                Console.WriteLine("{0} {1}", status, target);
                 byte[] bytes = Encoding.ASCII.GetBytes(header);
                 stream.Write(bytes, 0, bytes.Length);
                 stream.Write(body, 0, body.Length);
