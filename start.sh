@@ -5,6 +5,7 @@ set -euo pipefail
 cd "$(dirname "$0")"
 dotnet build -nologo -v q stubs/server/GDataServer.csproj
 dotnet build -nologo -v q src/YouTubeViewer.csproj
+gcc -shared -fPIC -o src/bin/Debug/net48/libuser32.so stubs/user32/user32.c
 log=$(mktemp)
 mono stubs/server/bin/Debug/net48/GDataServer.exe 0 > "$log" &
 server=$!
