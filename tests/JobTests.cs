@@ -184,6 +184,11 @@ namespace YouTubeViewer.Tests
             Assert.Equal("コメント件数：120 件(101－120) 前の50件", _app.CommentHeader(_app.Form, "_movieHdrPanel"));
             _app.Comments(_app.Form, "_movieHdrPanel", () => _app.Click(link("前の50件")));
             Assert.Equal("コメント件数：120 件(51－100) 前の50件 次の50件", _app.CommentHeader(_app.Form, "_movieHdrPanel"));
+
+            CommentControl replied = _app.Ui(() => _app.Find("_commentPanel").Controls.OfType<CommentControl>().First(c => c.Controls.Count > 3));
+            _app.List(() => _app.Click(replied.Controls[3]));
+            Assert.Equal("YoutubeViewer 『 著者動画 』", _app.Ui(() => _app.Form.Text));
+            Assert.All(_app.Cards<EntryControl>(), c => Assert.Equal(replied.Controls[3].Text, App.Text(c, "_author")));
         }
 
         [Fact]
