@@ -175,6 +175,7 @@ namespace GDataServer
                 }
             }
             string[] segments = path.Split('/');
+            Video video = segments.Length == 6 && segments[3] == "videos" ? Find(segments[4]) : null;
             string title;
             IEnumerable<Video> list;
             if (path == "/feeds/api/videos")
@@ -214,15 +215,13 @@ namespace GDataServer
                     throw new KeyNotFoundException("User not found: " + user);
                 title = "Uploads by " + user;
             }
-            else if (segments.Length == 6 && segments[3] == "videos" && Find(segments[4]) != null && segments[5] == "related")
+            else if (video != null && segments[5] == "related")
             {
-                Video video = Find(segments[4]);
                 title = "Videos related to '" + video.Title + "'";
                 list = Newest(_videos.Where(v => v != video && (v.Uploader == video.Uploader || v.Keywords.Intersect(video.Keywords).Any())));
             }
-            else if (segments.Length == 6 && segments[3] == "videos" && Find(segments[4]) != null && segments[5] == "comments")
+            else if (video != null && segments[5] == "comments")
             {
-                Video video = Find(segments[4]);
                 return Feed(path, "Comments on '" + video.Title + "'", video.Comments, query, c => CommentEntry(video, c));
             }
             else
