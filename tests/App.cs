@@ -121,6 +121,22 @@ namespace YouTubeViewer.Tests
             WaitFor(() => Ui(() => Form.Text) != "-" && Status == "");
         }
 
+        /// <summary>
+        /// Clicks one of the search panel's list links (新着, おすすめ, コメントの多い動画) and waits for the list.
+        /// </summary>
+        public void ListLink(string name)
+        {
+            List(() => LinkClick((LinkLabel)Find(name)));
+        }
+
+        /// <summary>
+        /// Clicks a card's thumbnail and waits until the video's comments are shown.
+        /// </summary>
+        public void Play(EntryControl card)
+        {
+            Comments(Form, "_movieHdrPanel", () => Click(card.Controls.Find("_thumbnail", false)[0]));
+        }
+
         public void Search(string words)
         {
             Ui(() => Find("searchWord").Text = words);

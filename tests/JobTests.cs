@@ -27,7 +27,7 @@ namespace YouTubeViewer.Tests
         [Fact]
         public void StartPageListsNewestVideos()
         {
-            _app.List(() => _app.LinkClick((LinkLabel)_app.Find("_recent")));
+            _app.ListLink("_recent");
             Assert.Equal("YoutubeViewer 『 新着動画 』", _app.Ui(() => _app.Form.Text));
             Assert.Equal("件数：1,173 件(1 - 50)", _app.Count);
             Assert.Equal("1* 2 3 4 5 6 7 8 9 10", _app.Pages);
@@ -40,7 +40,7 @@ namespace YouTubeViewer.Tests
         [Fact]
         public void EntryCardShowsTheVideo()
         {
-            _app.List(() => _app.LinkClick((LinkLabel)_app.Find("_recent")));
+            _app.ListLink("_recent");
             EntryControl card = _app.Cards<EntryControl>()[0];
             Assert.Equal("http://i.ytimg.com/vi/v073/default.png", _app.Ui(() => ((PictureBox)card.Controls.Find("_thumbnail", false)[0]).ImageLocation));
             Assert.Contains(card.Controls.OfType<TextBox>(), b => b.Text == "A frame-perfect run of the first level.");
@@ -88,7 +88,7 @@ namespace YouTubeViewer.Tests
         [Fact]
         public void PageLinkShowsThatPage()
         {
-            _app.List(() => _app.LinkClick((LinkLabel)_app.Find("_recent")));
+            _app.ListLink("_recent");
             _app.List(() => _app.Click(_app.HeaderLabel("2")));
             Assert.Equal("件数：1,173 件(51 - 100)", _app.Count);
             Assert.Equal("1 2* 3 4 5 6 7 8 9 10", _app.Pages);
@@ -99,12 +99,12 @@ namespace YouTubeViewer.Tests
         [Fact]
         public void StandardListsShowFeaturedAndMostCommented()
         {
-            _app.List(() => _app.LinkClick((LinkLabel)_app.Find("_featured")));
+            _app.ListLink("_featured");
             Assert.Equal("YoutubeViewer 『 おすすめ 』", _app.Ui(() => _app.Form.Text));
             Assert.Equal("件数：8 件(1 - 8)", _app.Count);
             Assert.Equal("朝ごはんを待つ猫 その9", App.Text(_app.Cards<EntryControl>()[0], "_title"));
 
-            _app.List(() => _app.LinkClick((LinkLabel)_app.Find("_manyComments")));
+            _app.ListLink("_manyComments");
             Assert.Equal("YoutubeViewer 『 コメントの多い動画 』", _app.Ui(() => _app.Form.Text));
             Assert.Equal(new[] { "120", "12", "12" }, _app.Cards<EntryControl>().Take(3).Select(c => App.Text(c, "_comment")));
         }
@@ -112,7 +112,7 @@ namespace YouTubeViewer.Tests
         [Fact]
         public void UploaderLinkListsTheUploadersVideos()
         {
-            _app.List(() => _app.LinkClick((LinkLabel)_app.Find("_recent")));
+            _app.ListLink("_recent");
             _app.List(() => _app.LinkClick((LinkLabel)_app.Cards<EntryControl>()[2].Controls.Find("_author", false)[0]));
             Assert.Equal("YoutubeViewer 『 著者動画 』", _app.Ui(() => _app.Form.Text));
             Assert.Equal("件数：55 件(1 - 50)", _app.Count);
@@ -126,7 +126,7 @@ namespace YouTubeViewer.Tests
         [Fact]
         public void RelatedLinkListsRelatedVideosAsRelatedCards()
         {
-            _app.List(() => _app.LinkClick((LinkLabel)_app.Find("_recent")));
+            _app.ListLink("_recent");
             _app.List(() => _app.LinkClick((LinkLabel)_app.Cards<EntryControl>()[0].Controls.Find("_relatedLink", false)[0]));
             Assert.Equal("YoutubeViewer 『 関連動画 』", _app.Ui(() => _app.Form.Text));
             Assert.Equal("件数：2 件(1 - 2)", _app.Count);
@@ -138,7 +138,7 @@ namespace YouTubeViewer.Tests
         [Fact]
         public void BackAndForwardReturnToEarlierLists()
         {
-            _app.List(() => _app.LinkClick((LinkLabel)_app.Find("_featured")));
+            _app.ListLink("_featured");
             _app.Search("travel");
             Assert.True(_app.Ui(() => _app.Find("_backBtn").Enabled));
             Assert.False(_app.Ui(() => _app.Find("_forwardBtn").Enabled));
@@ -155,9 +155,9 @@ namespace YouTubeViewer.Tests
         [Fact]
         public void ThumbnailPlaysTheVideoInTheMainWindow()
         {
-            _app.List(() => _app.LinkClick((LinkLabel)_app.Find("_recent")));
+            _app.ListLink("_recent");
             EntryControl card = _app.Cards<EntryControl>()[0];
-            _app.Comments(_app.Form, "_movieHdrPanel", () => _app.Click(card.Controls.Find("_thumbnail", false)[0]));
+            _app.Play(card);
             Assert.Equal("『 Speedrun: world 1-1 in 20 seconds 』", _app.Ui(() => _app.Find("_movieTitle").Text));
             Assert.IsType<WebBrowser>(_app.Ui(() => _app.Find("_playerPanel").Controls[0]));
             Assert.Equal("コメント件数：2 件(1－2)", _app.CommentHeader(_app.Form, "_movieHdrPanel"));
@@ -166,9 +166,9 @@ namespace YouTubeViewer.Tests
         [Fact]
         public void CommentsArePagedAndThreaded()
         {
-            _app.List(() => _app.LinkClick((LinkLabel)_app.Find("_manyComments")));
+            _app.ListLink("_manyComments");
             EntryControl card = _app.Cards<EntryControl>()[0];
-            _app.Comments(_app.Form, "_movieHdrPanel", () => _app.Click(card.Controls.Find("_thumbnail", false)[0]));
+            _app.Play(card);
             Assert.Equal("コメント件数：120 件(1－50) 次の50件", _app.CommentHeader(_app.Form, "_movieHdrPanel"));
             string[] page = File.ReadLines(_app.Catalog).Where(l => l.StartsWith("comment\tv009\t")).Take(50).ToArray();
             CommentControl[] comments = _app.Ui(() => _app.Find("_commentPanel").Controls.OfType<CommentControl>().ToArray());
@@ -194,7 +194,7 @@ namespace YouTubeViewer.Tests
         [Fact]
         public void RelatedCardOpensAPlayerWindow()
         {
-            _app.List(() => _app.LinkClick((LinkLabel)_app.Find("_manyComments")));
+            _app.ListLink("_manyComments");
             EntryControl other = _app.Cards<EntryControl>().Skip(1).First(c => App.Text(c, "_author") == "nekonohi");
             _app.List(() => _app.LinkClick((LinkLabel)other.Controls.Find("_relatedLink", false)[0]));
             RelatedControl card = _app.Cards<RelatedControl>().Single(c => c.Controls[0].Text == "猫のあくび その35");
@@ -221,7 +221,7 @@ namespace YouTubeViewer.Tests
             _app.Raise(_app.Find("_logo"), "OnMouseLeave", EventArgs.Empty);
             Assert.Equal(Cursors.Default, _app.Ui(() => _app.Form.Cursor));
             _app.Click(_app.Find("_logo"));
-            _app.List(() => _app.LinkClick((LinkLabel)_app.Find("_recent")));
+            _app.ListLink("_recent");
         }
 
         [Fact]
@@ -233,7 +233,7 @@ namespace YouTubeViewer.Tests
             Assert.Equal("-", _app.Ui(() => _app.Form.Text));
             Assert.Contains("404 /feeds/api/users/nosuchuser/uploads", _app.Requests);
 
-            _app.List(() => _app.LinkClick((LinkLabel)_app.Find("_recent")));
+            _app.ListLink("_recent");
             Assert.Equal("YoutubeViewer 『 新着動画 』", _app.Ui(() => _app.Form.Text));
         }
     }

@@ -69,7 +69,7 @@ namespace YouTubeViewer.Tests
             _app.Search("cat");
             _app.List(() => _app.Click(_app.HeaderLabel("投稿日")));
             _app.List(() => _app.Click(_app.HeaderLabel("2")));
-            _app.List(() => _app.LinkClick((LinkLabel)_app.Find("_recent")));
+            _app.ListLink("_recent");
             _app.Ui(() => _app.Find("searchWord").Text = "guitar");
 
             _app.List(() => _app.Click(_app.Find("_backBtn")));
@@ -103,9 +103,9 @@ namespace YouTubeViewer.Tests
         [Fact]
         public void VideoWithoutCommentsShowsNoRangeNorLinks()
         {
-            _app.List(() => _app.LinkClick((LinkLabel)_app.Find("_featured")));
+            _app.ListLink("_featured");
             EntryControl card = _app.Cards<EntryControl>()[0];
-            _app.Comments(_app.Form, "_movieHdrPanel", () => _app.Click(card.Controls.Find("_thumbnail", false)[0]));
+            _app.Play(card);
             Assert.Equal("コメント件数：0 件", _app.CommentHeader(_app.Form, "_movieHdrPanel"));
             Assert.Empty(_app.Ui(() => _app.Find("_commentPanel").Controls.OfType<CommentControl>().ToArray()));
         }
