@@ -76,7 +76,6 @@ namespace YouTubeViewer {
 				this.Controls.Add(lblDate);
 
 				TextBox box = new TextBox();
-				box.Text = _entry.Content.Content;
 				box.BorderStyle = BorderStyle.None;
 				box.BackColor = this.BackColor;
 				box.ReadOnly = true;
@@ -92,6 +91,7 @@ namespace YouTubeViewer {
 				// without scrolling.
 				box.Size = new Size(width, (int)Math.Ceiling(size.Height));
 				this.Controls.Add(box);
+				box.Text = _entry.Content.Content;
 
 				y += (int)Math.Ceiling(size.Height) + VerticalSpacing;
 
@@ -116,7 +116,6 @@ namespace YouTubeViewer {
 						y += lbl.Size.Height + VerticalSpacing;
 
 						TextBox tb = new TextBox();
-						tb.Text = ce.Content.Content;
 						tb.BorderStyle = BorderStyle.None;
 						tb.BackColor = this.BackColor;
 						tb.ReadOnly = true;
@@ -127,6 +126,7 @@ namespace YouTubeViewer {
 						size = g.MeasureString(ce.Content.Content, this.Font, width - ReplyIndent, new StringFormat());
 						tb.Size = new Size(width - ReplyIndent, (int)Math.Ceiling(size.Height));
 						this.Controls.Add(tb);
+						tb.Text = ce.Content.Content;
 
 						y += (int)Math.Ceiling(size.Height) + VerticalSpacing;
 					}

@@ -277,12 +277,11 @@ namespace YouTubeViewer {
 				_descWidth = (_dateLbl.Bounds.Left - 5) - (_thumbnail.Bounds.Right + 5);
 				// Measuring the title at this fixed width lets the label wrap to as many lines as
 				// the text needs.
-				SizeF size = g.MeasureString(group.Title.Value, this.Font, _descWidth, new StringFormat());
+				SizeF size = g.MeasureString(group.Title.Value, _title.Font, _descWidth, new StringFormat());
 				int height = (int)Math.Ceiling(size.Height);
 				_title.Size = new Size(_descWidth, height);
 
 				TextBox box = new TextBox();
-				box.Text = group.Description.Value;
 				box.ReadOnly = true;
 				box.BackColor = this.BackColor;
 				box.BorderStyle = BorderStyle.None;
@@ -294,6 +293,7 @@ namespace YouTubeViewer {
 				box.Size = new Size(_descWidth, height);
 
 				this.Controls.Add(box);
+				box.Text = group.Description.Value;
 
 				// The control only grows, never shrinks, so a short description keeps the designer
 				// height of 144.

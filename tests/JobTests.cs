@@ -44,6 +44,9 @@ namespace YouTubeViewer.Tests
             EntryControl card = _app.Cards<EntryControl>()[0];
             Assert.Equal("http://i.ytimg.com/vi/v073/default.png", _app.Ui(() => ((PictureBox)card.Controls.Find("_thumbnail", false)[0]).ImageLocation));
             Assert.Contains(card.Controls.OfType<TextBox>(), b => b.Text == "A frame-perfect run of the first level.");
+            Control title = card.Controls.Find("_title", false)[0];
+            Assert.True(_app.Ui(() => title.Height >= TextRenderer.MeasureText(title.Text, title.Font).Height), "title shorter than one line");
+            Assert.Equal(0, _app.Ui(() => card.Controls.OfType<TextBox>().Sum(b => b.GetLineFromCharIndex(b.TextLength - 1) - b.GetLineFromCharIndex(0))));
             Assert.Equal("retrogamer", App.Text(card, "_author"));
             Assert.Equal(new DateTime(2009, 3, 27, 18, 15, 0, DateTimeKind.Utc).ToLocalTime().ToString(), App.Text(card, "_date"));
             Assert.Equal("1,276,174", App.Text(card, "_viewCount"));
@@ -184,6 +187,8 @@ namespace YouTubeViewer.Tests
             Assert.Equal("コメント件数：120 件(101－120) 前の50件", _app.CommentHeader(_app.Form, "_movieHdrPanel"));
             _app.Comments(_app.Form, "_movieHdrPanel", () => _app.Click(link("前の50件")));
             Assert.Equal("コメント件数：120 件(51－100) 前の50件 次の50件", _app.CommentHeader(_app.Form, "_movieHdrPanel"));
+            Assert.Equal(0, _app.Ui(() => _app.Find("_commentPanel").Controls.OfType<CommentControl>().SelectMany(c => c.Controls.OfType<TextBox>())
+                .Where(b => b.Text == "This made my day.").Max(b => b.GetLineFromCharIndex(b.TextLength - 1) - b.GetLineFromCharIndex(0))));
 
             CommentControl replied = _app.Ui(() => _app.Find("_commentPanel").Controls.OfType<CommentControl>().First(c => c.Controls.Count > 3));
             _app.List(() => _app.Click(replied.Controls[3]));
