@@ -201,9 +201,9 @@ namespace YouTubeViewer
                 this.Invoke(new MethodInvoker(() => _status.Text = "関連動画を取得中..."));
                 _mode = QueryMode.Related;
                 var entry = state as YouTubeEntry;
-                // Related videos are always fetched from the first entry, and the state must be
-                // the YouTubeEntry whose related link is used.
-                var result = _proxy.GetRelated(entry.RelatedVideosUri.Content, 1);
+                // The state is the YouTubeEntry whose related link is used, or, from a page link,
+                // that related link itself.
+                var result = _proxy.GetRelated(entry != null ? entry.RelatedVideosUri.Content : (string)state, (_currentPage - 1) * EntryPerPage + 1);
                 SetResult(result);
             }
             catch
@@ -952,7 +952,8 @@ namespace YouTubeViewer
                 }
                 else if (_mode == QueryMode.Related)
                 {
-                    ThreadPool.QueueUserWorkItem(GetRelated);
+                    // The related link is the Tag of the current history entry.
+                    ThreadPool.QueueUserWorkItem(GetRelated, _proxy.CurrentQuery.Tag);
                 }
                 else if (_mode == QueryMode.RecentlyFeatured)
                 {

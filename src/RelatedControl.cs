@@ -98,8 +98,8 @@ namespace YouTubeViewer
         }
 
         /// <summary>
-        /// Opens a separate player window for this entry, then refreshes the related list on a pool
-        /// thread with this entry as the state.
+        /// Opens a separate player window for this entry, then refreshes the related list from page 1
+        /// on a pool thread with this entry as the state.
         /// </summary>
         private void thumbnail_Click(object sender, EventArgs e)
         {
@@ -110,6 +110,7 @@ namespace YouTubeViewer
                 form.Play(_movieUrl);
 
                 MainForm f = this.FindForm() as MainForm;
+                f.CurrentPage = 1;
                 ThreadPool.QueueUserWorkItem(new WaitCallback(f.GetRelated), _entry);
             }
             catch { }

@@ -151,13 +151,12 @@ namespace YouTubeViewer {
         public YouTubeFeed GetRelated(string url, int startIndex) {
             // The url must carry no query string, since "?start-index=" is appended. It is also
             // used as a format string, so braces in it would break Format.
-            url = url + "?start-index={0}";
             YouTubeQuery query = new YouTubeQuery();
-            query.Uri = new Uri(string.Format(url, startIndex));
+            query.Uri = new Uri(string.Format(url + "?start-index={0}", startIndex));
             query.NumberToRetrieve = _retrieveCount;
             query.Formats.Add(YouTubeQuery.VideoFormat.RTSP);
             YouTubeFeed feed = _service.Query(query);
-            RegistHistory(new QueryHistory(QueryMode.Related, query, null));
+            RegistHistory(new QueryHistory(QueryMode.Related, query, url));
             return feed;
         }
         /// <summary>

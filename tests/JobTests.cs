@@ -97,6 +97,21 @@ namespace YouTubeViewer.Tests
             Assert.Equal("1 2* 3 4 5 6 7 8 9 10", _app.Pages);
             Assert.Equal(50, _app.Cards<EntryControl>().Length);
             Assert.Contains("200 /feeds/api/standardfeeds/most_recent?start-index=51&max-results=50&format=1", _app.Requests);
+
+            _app.ListLink("_recent");
+            _app.List(() => _app.LinkClick((LinkLabel)_app.Cards<EntryControl>()[1].Controls.Find("_relatedLink", false)[0]));
+            _app.List(() => _app.Click(_app.HeaderLabel("2")));
+            Assert.Equal("件数：57 件(51 - 57)", _app.Count);
+            Assert.Equal("1 2*", _app.Pages);
+            Assert.Contains("200 /feeds/api/videos/v072/related?start-index=51&max-results=50&format=1", _app.Requests);
+            _app.List(() => _app.Click(_app.Find("_backBtn")));
+            _app.List(() => _app.Click(_app.HeaderLabel("2")));
+            Assert.Equal("件数：57 件(51 - 57)", _app.Count);
+            Assert.Equal(7, _app.Cards<RelatedControl>().Length);
+
+            _app.List(() => _app.Click(_app.Cards<RelatedControl>()[0].Controls.OfType<PictureBox>().Single()));
+            _app.Ui(() => Application.OpenForms.OfType<PlayerForm>().Last().Close());
+            Assert.StartsWith("1*", _app.Pages);
         }
 
         [Fact]
