@@ -19,11 +19,6 @@ namespace YouTubeViewer.Tests
             _app = app;
         }
 
-        EntryControl Card(string title)
-        {
-            return _app.Cards<EntryControl>().First(c => App.Text(c, "_title") == title);
-        }
-
         [Fact]
         public void StartPageListsNewestVideos()
         {
