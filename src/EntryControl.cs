@@ -320,7 +320,7 @@ namespace YouTubeViewer {
 				// Only the content entry whose format attribute is "5" is used for playback and
 				// running time; if none matches, the movie URL stays null and the time label keeps
 				// its designer text.
-				if(list["format"].ToString().Equals("5")) {
+				if("5".Equals(list["format"])) {
 					_movieUrl = list["url"].ToString();
 					string dur = (list["duration"] != null) ? list["duration"].ToString() : null;
 					if(dur != null) {

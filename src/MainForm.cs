@@ -613,7 +613,7 @@ namespace YouTubeViewer
                     var attrs = c.Attributes;
                     // Only the media content with format "5" supplies the URL; if none matches,
                     // url stays null and is formatted in as empty text.
-                    if (attrs["format"].ToString().Equals("5"))
+                    if ("5".Equals(attrs["format"]))
                     {
                         url = attrs["url"].ToString();
                         break;

@@ -67,7 +67,7 @@ namespace YouTubeViewer
 
                 // Only the first content whose format attribute is "5" supplies the play URL. If
                 // none matches, _movieUrl stays null.
-                if (attributes["format"].ToString().Equals("5"))
+                if ("5".Equals(attributes["format"]))
                 {
                     _movieUrl = attributes["url"].ToString();
                     break;

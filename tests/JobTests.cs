@@ -1,7 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
+using System.Xml.Linq;
+using Google.GData.YouTube;
 using Xunit;
 
 namespace YouTubeViewer.Tests
@@ -48,6 +51,12 @@ namespace YouTubeViewer.Tests
             Assert.Equal(4.07.ToString() + " (347人)", App.Text(card, "_score"));
             Assert.Equal("2", App.Text(card, "_comment"));
             Assert.Equal("5分41秒", App.Text(card, "_time"));
+
+            var plain = new YouTubeEntry();
+            typeof(YouTubeEntry).GetMethod("Parse", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(plain, new object[] { XElement.Parse(
+                "<entry xmlns='http://www.w3.org/2005/Atom'><group xmlns='http://search.yahoo.com/mrss/'><title>No format</title><content url='rtsp://v/0.3gp'/></group></entry>") });
+            Assert.Equal("再生時間", _app.Ui(() => App.Text(new EntryControl(plain, 800), "_time")));
+            Assert.Equal("No format", _app.Ui(() => new RelatedControl(plain).Controls[0].Text));
         }
 
         [Fact]
