@@ -39,7 +39,7 @@ namespace YouTubeViewer
         /// </summary>
         private const string HtmlCode =
             "<html><body><center><object width=\"{0}\" height=\"{1}\">" +
-            "<param name=\"movie\" value=\"http://www.youtube.com/v/u1zgFlCw8Aw&rel=1&color1=0x2b405b&color2=0x6b8ab6&border=1\"></param>" +
+            "<param name=\"movie\" value=\"{2}&rel=1&color1=0x2b405b&color2=0x6b8ab6&border=1\"></param>" +
             "<param name=\"wmode\" value=\"transparent\"></param>" +
             "<embed src=\"{2}&autoplay=1\"  " +
             "type=\"application/x-shockwave-flash\" wmode=\"transparent\" width=\"{0}\" height=\"{1}\"></embed>" +
@@ -634,7 +634,8 @@ namespace YouTubeViewer
                 _playerPanel.Controls.Add(player);
 
                 // The embed is sized to 90 percent of the browser's fixed 287 x 346 size, which is
-                // 258 x 311, and {2} receives the chosen content URL.
+                // 258 x 311, and {2} receives the chosen content URL, for the movie parameter and the
+                // embed.
                 player.DocumentText = string.Format(HtmlCode, (int)(player.Size.Width * 0.9)
                     , (int)(player.Size.Height * 0.9), url);
             }

@@ -14,10 +14,10 @@ namespace YouTubeViewer
         private const int HoraizonalSpacing = 0x5;
         private const int CommentsPerPage = 50;
         /// <summary>
-        /// {0} receives the encoded movie URL, and "&amp;autoplay=1" is appended after it so
-        /// playback starts as soon as the page loads.
+        /// {0} receives the encoded movie URL, for the object's movie parameter and for the embed,
+        /// where "&amp;autoplay=1" is appended after it so playback starts as soon as the page loads.
         /// </summary>
-        private const string HtmlCode = @"<html><body><center><object width=""425"" height=""355""><param name=""movie"" value=""http://www.youtube.com/v/u1zgFlCw8Aw&rel=1&color1=0x2b405b&color2=0x6b8ab6&border=1""></param><param name=""wmode"" value=""transparent""></param><embed src=""{0}&autoplay=1""  type=""application/x-shockwave-flash"" wmode=""transparent"" width=""455"" height=""385""></embed></object></center></body></html>";
+        private const string HtmlCode = @"<html><body><center><object width=""425"" height=""355""><param name=""movie"" value=""{0}&rel=1&color1=0x2b405b&color2=0x6b8ab6&border=1""></param><param name=""wmode"" value=""transparent""></param><embed src=""{0}&autoplay=1""  type=""application/x-shockwave-flash"" wmode=""transparent"" width=""455"" height=""385""></embed></object></center></body></html>";
 
         public PlayerForm(YouTubeEntry entry)
         {
