@@ -208,12 +208,16 @@ namespace YouTubeViewer
             finally
             {
                 // Runs even after a failed request, so the panel is re-enabled and the wait cursor
-                // cleared.
-                this.Invoke(new MethodInvoker(delegate
+                // cleared; a window closed meanwhile has nothing left to restore.
+                try
                 {
-                    this._commentPanel.Enabled = true;
-                    this.Cursor = Cursors.Default;
-                }));
+                    this.Invoke(new MethodInvoker(delegate
+                    {
+                        this._commentPanel.Enabled = true;
+                        this.Cursor = Cursors.Default;
+                    }));
+                }
+                catch (InvalidOperationException) { }
             }
         }
 

@@ -235,6 +235,9 @@ namespace YouTubeViewer.Tests
             _app.Comments(player, "_commentPanel", () => _app.Click(_app.Ui(() => player.Controls.Find("_commentPanel", false)[0].Controls.OfType<LinkLabel>().Single())));
             Assert.Equal("コメント件数：120 件(51－100) 前の50件 次の50件", _app.CommentHeader(player, "_commentPanel"));
             _app.Ui(() => player.Close());
+
+            // Comments that finish loading after the window closed must not end the program.
+            typeof(PlayerForm).GetMethod("InitializeComments", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(player, new object[] { null });
         }
 
         [Fact]
