@@ -101,10 +101,11 @@ namespace YouTubeViewer {
                 // Any other mode, including Relevance, sorts by "relevance_lang_ja".
                 orderbyString = "relevance_lang_ja";
             }
-            query.Uri = new Uri(string.Format("http://gdata.youtube.com/feeds/api/videos?vq={0}&max-results={1}&start-index={2}&orderby={3}", HttpUtility.UrlEncode(searchWord), newBaseNumber, startIndex, orderbyString));
+            query.Uri = new Uri(string.Format("http://gdata.youtube.com/feeds/api/videos?vq={0}&max-results={1}&start-index={2}&orderby={3}", HttpUtility.UrlEncode(searchWord).Replace("%2b", "+"), newBaseNumber, startIndex, orderbyString));
             query.Formats.Add(YouTubeQuery.VideoFormat.RTSP);
             YouTubeFeed feed = _service.Query(query);
-            // The tag stores the joined words, not the raw input.
+            // The tag stores the joined words, not the raw input; the request keeps each '+' between
+            // words as it is, so that it reads as a space.
             QueryHistory history = new QueryHistory(QueryMode.Search, query, searchWord);
             history.SortMode = sortMode;
             RegistHistory(history);

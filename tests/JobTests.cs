@@ -161,7 +161,7 @@ namespace YouTubeViewer.Tests
         public void BackAndForwardReturnToEarlierLists()
         {
             _app.ListLink("_featured");
-            _app.Search("travel");
+            _app.Search("travel 旅行");
             Assert.True(_app.Ui(() => _app.Find("_backBtn").Enabled));
             Assert.False(_app.Ui(() => _app.Find("_forwardBtn").Enabled));
 
@@ -170,8 +170,10 @@ namespace YouTubeViewer.Tests
             Assert.True(_app.Ui(() => _app.Find("_forwardBtn").Enabled));
 
             _app.List(() => _app.Click(_app.Find("_forwardBtn")));
-            Assert.Equal("YoutubeViewer 検索ワード 『 travel 』", _app.Ui(() => _app.Form.Text));
+            Assert.Equal("YoutubeViewer 検索ワード 『 travel+旅行 』", _app.Ui(() => _app.Form.Text));
             Assert.False(_app.Ui(() => _app.Find("_forwardBtn").Enabled));
+            _app.List(() => _app.Click(_app.HeaderLabel("投稿日")));
+            Assert.Equal("件数：5 件(1 - 5)", _app.Count);
         }
 
         [Fact]

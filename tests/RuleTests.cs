@@ -50,7 +50,7 @@ namespace YouTubeViewer.Tests
             YouTubeProxy proxy = YouTubeProxy.GetInstance();
             YouTubeFeed feed = proxy.Search(" 猫　子猫 kitten ", 1, SortMode.Relevance);
             Assert.Equal("猫+子猫+kitten", proxy.CurrentQuery.Tag);
-            Assert.Contains("vq=%E7%8C%AB%2b%E5%AD%90%E7%8C%AB%2bkitten&orderby=relevance_lang_ja", _app.Requests);
+            Assert.Contains("vq=%E7%8C%AB+%E5%AD%90%E7%8C%AB+kitten&orderby=relevance_lang_ja", _app.Requests);
             Assert.Equal(10, feed.TotalResults);
 
             proxy.Search("cat", 1, SortMode.Published);

@@ -181,7 +181,7 @@ namespace GDataServer
             if (path == "/feeds/api/videos")
             {
                 string[] words = (query.ContainsKey("vq") ? query["vq"] : "").ToLowerInvariant()
-                    .Split(new char[] { '+', ' ', '\u3000' }, StringSplitOptions.RemoveEmptyEntries);
+                    .Split(new char[] { ' ', '\u3000' }, StringSplitOptions.RemoveEmptyEntries);
                 title = "Videos matching: " + string.Join(" ", words);
                 var matches = _videos.Where(v => words.All(w => Hits(v, w) > 0));
                 switch (query.ContainsKey("orderby") ? query["orderby"] : "relevance")
