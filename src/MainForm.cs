@@ -592,6 +592,7 @@ namespace YouTubeViewer
                 // long titles get enough lines.
                 var s = g.MeasureString(_movieTitle.Text, _movieTitle.Font,
                     (int)(_movieHdrPanel.Width * 0.9), new System.Drawing.StringFormat());
+                g.Dispose();
                 _movieTitle.Size = new Size((int)(_movieHdrPanel.Width * 0.9), (int)s.Height);
 
                 //コメント再取得
@@ -750,7 +751,7 @@ namespace YouTubeViewer
 
                                                       // The header is resized to end 5 pixels below the
                                                       // comment count label.
-                                                      _hdrPanel.Size = new Size(_hdrPanel.Size.Width, countLbl.Bounds.Bottom + 5);
+                                                      _movieHdrPanel.Size = new Size(_movieHdrPanel.Size.Width, countLbl.Bounds.Bottom + 5);
                                                   }
                     ));
 

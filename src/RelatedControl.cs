@@ -37,6 +37,7 @@ namespace YouTubeViewer
             // Measuring with a width limit wraps the title, so the height covers every line.
             // Ceiling keeps a fractional last line from being clipped.
             SizeF sizeF = g.MeasureString(labelTitle.Text, labelTitle.Font, infoWidth, new StringFormat());
+            g.Dispose();
             int height = (int)Math.Ceiling(sizeF.Height);
             labelTitle.Size = new Size(infoWidth, height);
             labelTitle.Location = new Point(RelatedControl.HorizonalSpacing, y);
