@@ -12,7 +12,7 @@ using System.Collections.Generic;
 namespace YouTubeViewer {
 	public class EntryControl :UserControl {
 		private const int VerticalSpacing = 5;
-		private const int HorizonalSpacing = 5;
+		private const int HorizontalSpacing = 5;
 
 		private System.ComponentModel.IContainer components;
 

@@ -16,7 +16,7 @@ namespace YouTubeViewer
         /// <summary>
         /// 一覧の左右の空き
         /// </summary>
-        private const int HorizonalSpacing = 5;
+        private const int HorizontalSpacing = 5;
 
         /// <summary>
         /// 再生する動画の情報を取得する際の件数
@@ -28,10 +28,6 @@ namespace YouTubeViewer
         /// </summary>
         private const int VerticalSpacing = 5;
 
-        /// <summary>
-        /// 一覧の左右の空き
-        /// </summary>
-        private const int HoraizonalSpacing = 5;
         private const int CommentsPerPage = 50;
 
         /// <summary>

@@ -10,8 +10,8 @@ namespace YouTubeViewer
 {
     public partial class PlayerForm : Form
     {
-        private const int VerticalSpacing = 0x5;
-        private const int HoraizonalSpacing = 0x5;
+        private const int VerticalSpacing = 5;
+        private const int HorizontalSpacing = 5;
         private const int CommentsPerPage = 50;
         /// <summary>
         /// {0} receives the encoded movie URL, for the object's movie parameter and for the embed,
@@ -114,7 +114,7 @@ namespace YouTubeViewer
 
                     // Each link goes to the right of the last control, using its width after
                     // AutoSize.
-                    labelX += countLbl.Size.Width + VerticalSpacing;
+                    labelX += countLbl.Size.Width + HorizontalSpacing;
 
                     if (startIndex != 1)
                     {
@@ -123,7 +123,7 @@ namespace YouTubeViewer
                         prevLink.Click += this.prevLink_Click;
                         this._commentPanel.Controls.Add(prevLink);
 
-                        labelX += prevLink.Size.Width + VerticalSpacing;
+                        labelX += prevLink.Size.Width + HorizontalSpacing;
                     }
 
                     if (endIndex != _entry.Comments.FeedLink.CountHint)
@@ -133,7 +133,7 @@ namespace YouTubeViewer
                         nextLink.Click += this.nextLink_Click;
                         this._commentPanel.Controls.Add(nextLink);
 
-                        labelX += nextLink.Size.Width + VerticalSpacing;
+                        labelX += nextLink.Size.Width + HorizontalSpacing;
                     }
 
                     // labelY is captured by the delegates, and the comment loop below continues
@@ -190,7 +190,7 @@ namespace YouTubeViewer
                             CommentControl commentControl = new CommentControl(comment, relatedComments, this.Width);
                             Application.DoEvents();
 
-                            commentControl.Location = new Point(VerticalSpacing, labelY);
+                            commentControl.Location = new Point(HorizontalSpacing, labelY);
                             commentControl.AutoSize = true;
 
                             this._commentPanel.Controls.Add(commentControl);

@@ -9,8 +9,8 @@ namespace YouTubeViewer
 {
     public partial class RelatedControl : UserControl
     {
-        private const int VerticalSpacing = 0x5;
-        private const int HorizonalSpacing = 0x5;
+        private const int VerticalSpacing = 5;
+        private const int HorizontalSpacing = 5;
 
         /// <summary>
         /// Builds a card whose height fits its content: a bold title wrapped to 85% of the control
@@ -27,7 +27,7 @@ namespace YouTubeViewer
             labelTitle.Text = media.Title.Value;
             labelTitle.ForeColor = Color.Navy;
 
-            int y = RelatedControl.VerticalSpacing;
+            int y = VerticalSpacing;
             // With the designer width of 236, this gives 200 (200.6 truncated).
             int infoWidth = (int)(Size.Width * 0.85);
             Font fnt = new Font(labelTitle.Font, FontStyle.Bold);
@@ -40,8 +40,8 @@ namespace YouTubeViewer
             g.Dispose();
             int height = (int)Math.Ceiling(sizeF.Height);
             labelTitle.Size = new Size(infoWidth, height);
-            labelTitle.Location = new Point(RelatedControl.HorizonalSpacing, y);
-            y += height + RelatedControl.VerticalSpacing;
+            labelTitle.Location = new Point(HorizontalSpacing, y);
+            y += height + VerticalSpacing;
             this.Controls.Add(labelTitle);
 
             if (media.Thumbnails.Count > 0)
@@ -51,7 +51,7 @@ namespace YouTubeViewer
                 var attributes = media.Thumbnails[0].Attributes;
 
                 thumbnail.ImageLocation = attributes["url"].ToString();
-                thumbnail.Location = new Point(RelatedControl.HorizonalSpacing, y);
+                thumbnail.Location = new Point(HorizontalSpacing, y);
                 thumbnail.Size = new Size(135, 96);
 
                 thumbnail.Click += this.thumbnail_Click;
@@ -59,7 +59,7 @@ namespace YouTubeViewer
                 thumbnail.MouseLeave += this.thumbnail_MouseLeave;
                 this.Controls.Add(thumbnail);
 
-                y += thumbnail.Bounds.Height + RelatedControl.VerticalSpacing;
+                y += thumbnail.Bounds.Height + VerticalSpacing;
             }
 
             foreach (Google.GData.Extensions.MediaRss.MediaContent content in media.Contents)
