@@ -269,12 +269,12 @@ namespace YouTubeViewer {
 				_thumbnail.ImageLocation = list["url"].ToString();
 			}
 			_title.Text = group.Title.Value;
-			_title.Location = new Point(_thumbnail.Bounds.Right + 5, _title.Location.Y);
+			_title.Location = new Point(_thumbnail.Bounds.Right + HorizontalSpacing, _title.Location.Y);
 			// 中間部分
 			using(Graphics g = this.CreateGraphics()) {
 				// The title and description fill the gap between the thumbnail and the
 				// right-anchored date label, with 5 pixels on each side.
-				_descWidth = (_dateLbl.Bounds.Left - 5) - (_thumbnail.Bounds.Right + 5);
+				_descWidth = (_dateLbl.Bounds.Left - HorizontalSpacing) - (_thumbnail.Bounds.Right + HorizontalSpacing);
 				// Measuring the title at this fixed width lets the label wrap to as many lines as
 				// the text needs.
 				SizeF size = g.MeasureString(group.Title.Value, _title.Font, _descWidth, new StringFormat());
@@ -286,7 +286,7 @@ namespace YouTubeViewer {
 				box.BackColor = this.BackColor;
 				box.BorderStyle = BorderStyle.None;
 
-				box.Location = new Point(_thumbnail.Bounds.Right + 5, _title.Bounds.Bottom + 5);
+				box.Location = new Point(_thumbnail.Bounds.Right + HorizontalSpacing, _title.Bounds.Bottom + VerticalSpacing);
 				box.Multiline = true;
 				size = g.MeasureString(group.Description.Value, this.Font, _descWidth, new System.Drawing.StringFormat());
 				height = (int)Math.Ceiling(size.Height);
@@ -298,7 +298,7 @@ namespace YouTubeViewer {
 				// The control only grows, never shrinks, so a short description keeps the designer
 				// height of 144.
 				if(this.Bounds.Bottom < box.Bounds.Bottom) {
-					this.Size = new Size(this.Size.Width, box.Bounds.Bottom + 5);
+					this.Size = new Size(this.Size.Width, box.Bounds.Bottom + VerticalSpacing);
 				}
 			}
 

@@ -389,13 +389,13 @@ namespace YouTubeViewer
                 resultLbl.Text = _resultTitle;
                 resultLbl.AutoSize = true;
                 var yPos = 7;
-                resultLbl.Location = new Point(_forwardBtn.Bounds.Right + 5, yPos);
+                resultLbl.Location = new Point(_forwardBtn.Bounds.Right + HorizontalSpacing, yPos);
                 _hdrPanel.Controls.Add(resultLbl);
 
                 _indexLabels.Add(resultLbl);
 
                 //件数ラベル
-                var curPos = resultLbl.Bounds.Right + 5;
+                var curPos = resultLbl.Bounds.Right + HorizontalSpacing;
                 var countLbl = new Label();
                 // A total of zero shows no range, because the range would otherwise read "1 - 0".
                 countLbl.Text = feed.TotalResults != 0
@@ -414,7 +414,7 @@ namespace YouTubeViewer
                 if (feed.TotalResults % _proxy.RetrieveCount != 0)
                     totalPages++;
 
-                curPos = countLbl.Bounds.Right + 5;
+                curPos = countLbl.Bounds.Right + HorizontalSpacing;
 
                 //本体のindex算出
                 int start;
@@ -450,7 +450,7 @@ namespace YouTubeViewer
                     _hdrPanel.Controls.Add(indexLbl);
                     _indexLabels.Add(indexLbl);
 
-                    curPos = indexLbl.Bounds.Right + 5;
+                    curPos = indexLbl.Bounds.Right + HorizontalSpacing;
                 }
 
                 //検索モードの場合は、ソート順を表示
@@ -458,12 +458,12 @@ namespace YouTubeViewer
                 {
                     // The sort links go on a second row just below the title row, and only in
                     // search mode.
-                    yPos = resultLbl.Bottom + 5 + 1;
+                    yPos = resultLbl.Bottom + VerticalSpacing + 1;
 
                     //並び順ラベル
                     var sortLbl = new Label();
                     sortLbl.Text = "並び順：";
-                    sortLbl.Location = new Point(_forwardBtn.Bounds.Right + 5, yPos);
+                    sortLbl.Location = new Point(_forwardBtn.Bounds.Right + HorizontalSpacing, yPos);
                     sortLbl.AutoSize = true;
 
                     _indexLabels.Add(sortLbl);
@@ -486,7 +486,7 @@ namespace YouTubeViewer
                     }
                     relevanceLbl.Text = "関連度";
                     relevanceLbl.AutoSize = true;
-                    relevanceLbl.Location = new Point(sortLbl.Right + 5, yPos);
+                    relevanceLbl.Location = new Point(sortLbl.Right + HorizontalSpacing, yPos);
 
                     _indexLabels.Add(relevanceLbl);
                     _hdrPanel.Controls.Add(relevanceLbl);
@@ -505,7 +505,7 @@ namespace YouTubeViewer
                     }
                     publishedLbl.Text = "投稿日";
                     publishedLbl.AutoSize = true;
-                    publishedLbl.Location = new Point(relevanceLbl.Right + 5, yPos);
+                    publishedLbl.Location = new Point(relevanceLbl.Right + HorizontalSpacing, yPos);
 
                     _indexLabels.Add(publishedLbl);
                     _hdrPanel.Controls.Add(publishedLbl);
@@ -524,7 +524,7 @@ namespace YouTubeViewer
                     }
                     viewCountLbl.Text = "再生回数";
                     viewCountLbl.AutoSize = true;
-                    viewCountLbl.Location = new Point(publishedLbl.Right + 5, yPos);
+                    viewCountLbl.Location = new Point(publishedLbl.Right + HorizontalSpacing, yPos);
 
                     _indexLabels.Add(viewCountLbl);
                     _hdrPanel.Controls.Add(viewCountLbl);
@@ -543,14 +543,14 @@ namespace YouTubeViewer
                     }
                     ratingLbl.Text = "評価";
                     ratingLbl.AutoSize = true;
-                    ratingLbl.Location = new Point(viewCountLbl.Right + 5, yPos);
+                    ratingLbl.Location = new Point(viewCountLbl.Right + HorizontalSpacing, yPos);
 
                     _indexLabels.Add(ratingLbl);
                     _hdrPanel.Controls.Add(ratingLbl);
                 }
 
                 //エントリの下までのYインデックス
-                var y = 5;
+                var y = VerticalSpacing;
 
                 //結果を追加
                 foreach (YouTubeEntry ye in feed.Entries)
@@ -664,8 +664,8 @@ namespace YouTubeViewer
                 proxy.RetrieveCount = CommentsPerPage;
                 var feed = proxy.GetComments(entry.Comments.FeedLink.Href, _cmtStartIndex);
 
-                var labelY = _movieTitle.Bounds.Bottom + 5;
-                var labelX = 5;
+                var labelY = _movieTitle.Bounds.Bottom + VerticalSpacing;
+                var labelX = HorizontalSpacing;
 
                 // The range ends at the last comment on this page, clamped to the comment count
                 // hint, so the last page never claims more comments than the video reports.
@@ -722,7 +722,7 @@ namespace YouTubeViewer
                                                       countLbl.AutoSize = true;
                                                       countLbl.Location = new Point(labelX, labelY);
                                                       _movieHdrPanel.Controls.Add(countLbl);
-                                                      labelX += countLbl.Size.Width + 5;
+                                                      labelX += countLbl.Size.Width + HorizontalSpacing;
 
                                                       // These conditions must match the ones that created
                                                       // prevLink and nextLink above, or a null link would
@@ -733,7 +733,7 @@ namespace YouTubeViewer
                                                           prevLink.Location = new Point(labelX, labelY);
                                                           prevLink.Click += prevLink_Click;
                                                           _movieHdrPanel.Controls.Add(prevLink);
-                                                          labelX += prevLink.Size.Width + 5;
+                                                          labelX += prevLink.Size.Width + HorizontalSpacing;
                                                       }
 
                                                       if (endIndex != entry.Comments.FeedLink.CountHint && endIndex != 999)
@@ -742,12 +742,12 @@ namespace YouTubeViewer
                                                           nextLink.Location = new Point(labelX, labelY);
                                                           nextLink.Click += nextLink_Click;
                                                           _movieHdrPanel.Controls.Add(nextLink);
-                                                          labelX += nextLink.Size.Width + 5;
+                                                          labelX += nextLink.Size.Width + HorizontalSpacing;
                                                       }
 
                                                       // The header is resized to end 5 pixels below the
                                                       // comment count label.
-                                                      _movieHdrPanel.Size = new Size(_movieHdrPanel.Size.Width, countLbl.Bounds.Bottom + 5);
+                                                      _movieHdrPanel.Size = new Size(_movieHdrPanel.Size.Width, countLbl.Bounds.Bottom + VerticalSpacing);
                                                   }
                     ));
 
@@ -801,10 +801,10 @@ namespace YouTubeViewer
                                 , relatedCommentsInternal, _commentPanel.Width);
                             Application.DoEvents();
 
-                            comCtrl.Location = new Point(5, labelY);
+                            comCtrl.Location = new Point(HorizontalSpacing, labelY);
                             comCtrl.AutoSize = true;
                             _commentPanel.Controls.Add(comCtrl);
-                            labelY = labelY + comCtrl.Size.Height + 5;
+                            labelY = labelY + comCtrl.Size.Height + VerticalSpacing;
 
                         }));
                     }

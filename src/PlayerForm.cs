@@ -65,7 +65,7 @@ namespace YouTubeViewer
                 
 
                 int labelY = 3; 
-                int labelX = 5;
+                int labelX = HorizontalSpacing;
                 // The range ends at the last comment on this page: with startIndex 51 and 23
                 // comments on the page, the label reads 51－73.
                 int endIndex = startIndex + feed.Entries.Count - 1;
