@@ -59,9 +59,8 @@ namespace YouTubeViewer {
 				// paddings, so replies (narrower by ReplyIndent again) still fit.
 				Int32 y = this.Padding.Top, width = parentWidth - SystemInformation.VerticalScrollBarWidth - ReplyIndent - this.Padding.Left - this.Padding.Right;
 				// Assumes every comment has at least one author; an empty author list throws here.
-				string author = entry.Authors[0].Name;
 				LinkLabel label = new LinkLabel();
-				label.Text = author;
+				label.Text = entry.Authors[0].Name;
 				label.AutoSize = true;
 				label.Location = new Point(this.Padding.Left, y);
 				label.Tag = entry.Authors[0].Name;
@@ -148,7 +147,7 @@ namespace YouTubeViewer {
 				LinkLabel label = sender as LinkLabel;
 				string author = label.Tag as string;
 				mf.CurrentPage = 1;
-				ThreadPool.QueueUserWorkItem(new WaitCallback(mf.GetAuthorMovies), author);
+				ThreadPool.QueueUserWorkItem(mf.GetAuthorMovies, author);
 			} catch {
 			}
 		}

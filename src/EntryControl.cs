@@ -371,7 +371,7 @@ namespace YouTubeViewer {
 				// Paging is reset before the fetch is queued so the uploader's list starts at page
 				// 1; the fetch runs off the UI thread.
 				mf.CurrentPage = 1;
-				ThreadPool.QueueUserWorkItem(new WaitCallback(mf.GetAuthorMovies), author);
+				ThreadPool.QueueUserWorkItem(mf.GetAuthorMovies, author);
 			} catch {
 			}
 		}
@@ -380,7 +380,7 @@ namespace YouTubeViewer {
 			try {
 				MainForm mf = this.FindForm() as MainForm;
 				mf.CurrentPage = 1;
-				ThreadPool.QueueUserWorkItem(new WaitCallback(mf.GetRelated), _entry);
+				ThreadPool.QueueUserWorkItem(mf.GetRelated, _entry);
 			} catch {
 			}
 		}

@@ -85,7 +85,6 @@ namespace YouTubeViewer
                                                       _forwardBtn.Enabled = false;
                                               }
                             ));
-            return;
         }
 
         #endregion
@@ -251,7 +250,7 @@ namespace YouTubeViewer
 
                 //ページ番号を取得
                 //クエリのパラメータから現在のページを算出
-                _currentPage = (query.Query as FeedQuery).StartIndex / EntryPerPage + 1;
+                _currentPage = query.Query.StartIndex / EntryPerPage + 1;
 
                 //検索モード時は検索ワード、ページ番号も取得しておく
                 if (query.QueryMode == QueryMode.Search)
@@ -314,7 +313,7 @@ namespace YouTubeViewer
 
                 //ページ番号を取得
                 //クエリのパラメータから現在のページを算出
-                _currentPage = (query.Query as FeedQuery).StartIndex / EntryPerPage + 1;
+                _currentPage = query.Query.StartIndex / EntryPerPage + 1;
 
                 //検索モード時は検索ワード、ページ番号も取得しておく
                 if (query.QueryMode == QueryMode.Search)
@@ -604,8 +603,7 @@ namespace YouTubeViewer
                     _playerPanel.Controls.Clear();
                 }
 
-                var mg = entry.Media;
-                foreach (MediaContent c in mg.Contents)
+                foreach (MediaContent c in entry.Media.Contents)
                 {
                     var attrs = c.Attributes;
                     // Only the media content with format "5" supplies the URL; if none matches,

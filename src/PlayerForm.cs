@@ -33,7 +33,7 @@ namespace YouTubeViewer
         {
             try
             {
-                ThreadPool.QueueUserWorkItem(new WaitCallback(this.InitializeComments));
+                ThreadPool.QueueUserWorkItem(InitializeComments);
             }
             catch { }
         }
@@ -43,11 +43,7 @@ namespace YouTubeViewer
         /// control change goes through Invoke.
         /// </summary>
         private void InitializeComments(object state)
-        {            
-            Google.GData.YouTube.CommentsFeed feed;   
-            YouTubeProxy proxy;
-            List<CommentEntry> list;
-
+        {
             try
             {
                 this.Invoke(new MethodInvoker(delegate
@@ -57,10 +53,10 @@ namespace YouTubeViewer
                 }));
 
 
-                proxy = YouTubeProxy.GetInstance();
+                YouTubeProxy proxy = YouTubeProxy.GetInstance();
                 proxy.RetrieveCount = CommentsPerPage;
 
-                feed = proxy.GetComments(_entry.Comments.FeedLink.Href, startIndex);
+                CommentsFeed feed = proxy.GetComments(_entry.Comments.FeedLink.Href, startIndex);
 
                 
 
@@ -145,7 +141,7 @@ namespace YouTubeViewer
 
                 // Entries with a non-empty Replies list are treated as replies and reversed from
                 // feed order before being attached to their parents.
-                list = new List<CommentEntry>();
+                List<CommentEntry> list = new List<CommentEntry>();
                 foreach (CommentEntry comment in feed.Entries)
                 {
                     if (comment.Replies.Count != 0)
@@ -227,7 +223,7 @@ namespace YouTubeViewer
             {
                 // startIndex stays 1-based and moves in steps of CommentsPerPage: 1, 51, 101.
                 startIndex += CommentsPerPage;
-                ThreadPool.QueueUserWorkItem(new WaitCallback(this.InitializeComments));
+                ThreadPool.QueueUserWorkItem(InitializeComments);
             }
             catch { }
         }
@@ -235,7 +231,7 @@ namespace YouTubeViewer
         private void prevLink_Click(object sender, EventArgs e)
         {
             startIndex -= CommentsPerPage;
-            ThreadPool.QueueUserWorkItem(new WaitCallback(this.InitializeComments));
+            ThreadPool.QueueUserWorkItem(InitializeComments);
         }
 
         public void Play(string url)

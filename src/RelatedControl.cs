@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 
+using Google.GData.Extensions.MediaRss;
 using Google.GData.YouTube;
 using System.Drawing;
 using System.Threading;
@@ -22,7 +23,7 @@ namespace YouTubeViewer
 
             _entry = entry;
 
-            Google.GData.Extensions.MediaRss.MediaGroup media = _entry.Media;
+            MediaGroup media = _entry.Media;
             Label labelTitle = new Label();
             labelTitle.Text = media.Title.Value;
             labelTitle.ForeColor = Color.Navy;
@@ -30,8 +31,7 @@ namespace YouTubeViewer
             int y = VerticalSpacing;
             // With the designer width of 236, this gives 200 (200.6 truncated).
             int infoWidth = (int)(Size.Width * 0.85);
-            Font fnt = new Font(labelTitle.Font, FontStyle.Bold);
-            labelTitle.Font = fnt;
+            labelTitle.Font = new Font(labelTitle.Font, FontStyle.Bold);
 
             Graphics g = this.CreateGraphics();
             // Measuring with a width limit wraps the title, so the height covers every line.
@@ -62,7 +62,7 @@ namespace YouTubeViewer
                 y += thumbnail.Bounds.Height + VerticalSpacing;
             }
 
-            foreach (Google.GData.Extensions.MediaRss.MediaContent content in media.Contents)
+            foreach (MediaContent content in media.Contents)
             {
                 var attributes = content.Attributes;
 
@@ -112,7 +112,7 @@ namespace YouTubeViewer
 
                 MainForm f = this.FindForm() as MainForm;
                 f.CurrentPage = 1;
-                ThreadPool.QueueUserWorkItem(new WaitCallback(f.GetRelated), _entry);
+                ThreadPool.QueueUserWorkItem(f.GetRelated, _entry);
             }
             catch { }
 
