@@ -22,7 +22,7 @@ namespace YouTubeViewer {
 		private Label _authorLb;
 		private Label _viewCountLbl;
 		private Label _viewCount;
-		private Label scoreLvl;
+		private Label scoreLbl;
 		private Label _score;
 		private Label _commentLbl;
 		private Label _comment;
@@ -57,7 +57,7 @@ namespace YouTubeViewer {
 			_authorLb = new Label();
 			_viewCountLbl = new Label();
 			_viewCount = new Label();
-			scoreLvl = new Label();
+			scoreLbl = new Label();
 			_score = new Label();
 			_commentLbl = new Label();
 			_comment = new Label();
@@ -132,15 +132,15 @@ namespace YouTubeViewer {
 			this._viewCount.TabIndex = 6;
 			this._viewCount.Text = "再生回数";
 			// 
-			// scoreLvl
+			// scoreLbl
 			// 
-			this.scoreLvl.Anchor = ((AnchorStyles)(AnchorStyles.Top | AnchorStyles.Right));
-			this.scoreLvl.AutoSize = true;
-			this.scoreLvl.Location = new Point(544, 70);
-			this.scoreLvl.Name = "scoreLvl";
-			this.scoreLvl.Size = new Size(67, 12);
-			this.scoreLvl.TabIndex = 7;
-			this.scoreLvl.Text = "評価(1～5)：";
+			this.scoreLbl.Anchor = ((AnchorStyles)(AnchorStyles.Top | AnchorStyles.Right));
+			this.scoreLbl.AutoSize = true;
+			this.scoreLbl.Location = new Point(544, 70);
+			this.scoreLbl.Name = "scoreLbl";
+			this.scoreLbl.Size = new Size(67, 12);
+			this.scoreLbl.TabIndex = 7;
+			this.scoreLbl.Text = "評価(1～5)：";
 			// 
 			// _score
 			// 
@@ -236,7 +236,7 @@ namespace YouTubeViewer {
 			this.Controls.Add(this._comment);
 			this.Controls.Add(this._commentLbl);
 			this.Controls.Add(this._score);
-			this.Controls.Add(this.scoreLvl);
+			this.Controls.Add(this.scoreLbl);
 			this.Controls.Add(this._viewCount);
 			this.Controls.Add(this._viewCountLbl);
 			this.Controls.Add(this._authorLb);
@@ -262,11 +262,11 @@ namespace YouTubeViewer {
 			// 800-wide parent gives a control 800 - scroll bar width - 10 wide.
 			this.Size = new Size(width - SystemInformation.VerticalScrollBarWidth - 10, this.Height);
 
-			SortedList list;
+			SortedList attributes;
 
 			if(group.Thumbnails.Count != 0) {
-				list = group.Thumbnails[0].Attributes;
-				_thumbnail.ImageLocation = list["url"].ToString();
+				attributes = group.Thumbnails[0].Attributes;
+				_thumbnail.ImageLocation = attributes["url"].ToString();
 			}
 			_title.Text = group.Title.Value;
 			_title.Location = new Point(_thumbnail.Bounds.Right + HorizontalSpacing, _title.Location.Y);
@@ -316,13 +316,13 @@ namespace YouTubeViewer {
 			_comment.Text = (_entry.Comments != null) ? string.Format("{0:#,0}", _entry.Comments.FeedLink.CountHint) : "";
 
 			foreach(MediaContent mc in group.Contents) {
-				list = mc.Attributes;
+				attributes = mc.Attributes;
 				// Only the content entry whose format attribute is "5" is used for playback and
 				// running time; if none matches, the movie URL stays null and the time label keeps
 				// its designer text.
-				if("5".Equals(list["format"])) {
-					_movieUrl = list["url"].ToString();
-					string dur = (list["duration"] != null) ? list["duration"].ToString() : null;
+				if("5".Equals(attributes["format"])) {
+					_movieUrl = attributes["url"].ToString();
+					string dur = (attributes["duration"] != null) ? attributes["duration"].ToString() : null;
 					if(dur != null) {
 						int d = Int32.Parse(dur);
 						// Duration is in whole seconds, so 125 becomes "2分5秒".

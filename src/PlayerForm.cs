@@ -141,15 +141,15 @@ namespace YouTubeViewer
 
                 // Entries with a non-empty Replies list are treated as replies and reversed from
                 // feed order before being attached to their parents.
-                List<CommentEntry> list = new List<CommentEntry>();
+                List<CommentEntry> replies = new List<CommentEntry>();
                 foreach (CommentEntry comment in feed.Entries)
                 {
                     if (comment.Replies.Count != 0)
                     {
-                        list.Add(comment);
+                        replies.Add(comment);
                     }
                 }
-                list.Reverse();
+                replies.Reverse();
 
                 foreach (CommentEntry comment in feed.Entries)
                 {
@@ -157,7 +157,7 @@ namespace YouTubeViewer
                     {
                         List<CommentEntry> relatedComments = null;
 
-                        foreach (CommentEntry item in list)
+                        foreach (CommentEntry item in replies)
                         {
                             // A reply belongs to a comment when its first Replies link equals that
                             // comment's Id. Matched replies leave the list, so each one is
@@ -175,7 +175,7 @@ namespace YouTubeViewer
                         {
                             foreach (var item in relatedComments)
                             {
-                                list.Remove(item);
+                                replies.Remove(item);
                             }
                         }
 

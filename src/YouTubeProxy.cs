@@ -86,9 +86,9 @@ namespace YouTubeViewer {
             }
             // Keeps start-index plus max-results within 1000. For example, startIndex 980 with a
             // count of 50 requests 20.
-            int newBaseNumber = _retrieveCount;
+            int numberToRetrieve = _retrieveCount;
             if (startIndex + _retrieveCount > 1000) {
-                newBaseNumber = 1000 - startIndex;
+                numberToRetrieve = 1000 - startIndex;
             }
             string orderbyString = null;
             if (sortMode == SortMode.Published) {
@@ -101,7 +101,7 @@ namespace YouTubeViewer {
                 // Any other mode, including Relevance, sorts by "relevance_lang_ja".
                 orderbyString = "relevance_lang_ja";
             }
-            query.Uri = new Uri(string.Format("http://gdata.youtube.com/feeds/api/videos?vq={0}&max-results={1}&start-index={2}&orderby={3}", HttpUtility.UrlEncode(searchWord).Replace("%2b", "+"), newBaseNumber, startIndex, orderbyString));
+            query.Uri = new Uri(string.Format("http://gdata.youtube.com/feeds/api/videos?vq={0}&max-results={1}&start-index={2}&orderby={3}", HttpUtility.UrlEncode(searchWord).Replace("%2b", "+"), numberToRetrieve, startIndex, orderbyString));
             query.Formats.Add(YouTubeQuery.VideoFormat.RTSP);
             YouTubeFeed feed = _service.Query(query);
             // The tag stores the joined words, not the raw input; the request keeps each '+' between
@@ -184,11 +184,11 @@ namespace YouTubeViewer {
             YouTubeQuery query = new YouTubeQuery();
             query.Uri = new Uri(url);
             query.StartIndex = startIndex;
-            int newBaseNumber = _retrieveCount;
+            int numberToRetrieve = _retrieveCount;
             if (startIndex + _retrieveCount > 1000) {
-                newBaseNumber = 1000 - startIndex;
+                numberToRetrieve = 1000 - startIndex;
             }
-            query.NumberToRetrieve = newBaseNumber;
+            query.NumberToRetrieve = numberToRetrieve;
             return _service.Query(query) as CommentsFeed;
         }
         /// <summary>
